@@ -189,6 +189,8 @@ public class StartMenu : MonoBehaviour
 		ButtonInfo.ScreenPosition = new Rect(halfWidth - ButtonInfo.TexturePosition.width*.5f*x, height - (ButtonInfo.TexturePosition.height + 210.0f)*y, ButtonInfo.TexturePosition.width * x,                                                 	 	 ButtonInfo.TexturePosition.height * y);
 		ButtonMedia.ScreenPosition = new Rect(halfWidth - ButtonMedia.TexturePosition.width*.5f*x, height - (ButtonMedia.TexturePosition.height + 210.0f)*y, ButtonMedia.TexturePosition.width * x,                                                 	 	 ButtonMedia.TexturePosition.height * y);
 		ButtonOptions.ScreenPosition = new Rect(halfWidth - ButtonOptions.TexturePosition.width*.5f*x, height - (ButtonOptions.TexturePosition.height + 210.0f)*y, ButtonOptions.TexturePosition.width * x,                                                 	 	 ButtonOptions.TexturePosition.height * y);
+		// The store splat fills the bottom-left corner, under the ad exclamation.
+		ButtonStore.ScreenPosition = new Rect(0, height - ButtonStore.TexturePosition.height * y, ButtonStore.TexturePosition.width * x, ButtonStore.TexturePosition.height * y);
 		if(CritterEscape.ProductionAPI == CritterEscape.ProductionAPIs.CRYSTAL)
 		{
 			ButtonCrystal.ScreenPosition = new Rect(halfWidth - ButtonCrystal.TexturePosition.width*.5f*x, height - (ButtonCrystal.TexturePosition.height + 210.0f)*y, ButtonCrystal.TexturePosition.width * x,                                                 	 	 ButtonCrystal.TexturePosition.height * y);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// SKELETON
+public class CustomizationMenu : MonoBehaviour
+{
+	public static int Setup() { return SpriteCollection.AddLayer(); }
+	public static void Redraw(int screenWidth, int screenHeight) { }
+	public static void Close() { }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// SKELETON
+public class LaserBlast : MonoBehaviour
+{
+	public Transform Target;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// SKELETON
+public class REDirector : REActor
+{
+	public REActor[] Targets;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// SKELETON
+public class REUnit : REActor
+{
+}

@@ -70,9 +70,9 @@ public static class Program
 			foreach(Sprite sprite in layer)
 			{
 				string name = AtlasName(sprite);
-				if(sprite.Alpha > 0 && sprite.Scale > 0 && sprite.ScreenPosition.width > 0 && name != null)
+				Rect r = sprite.DrawnPosition;
+				if(sprite.Alpha > 0 && r.width > 0 && r.x < Screen.width && r.xMax > 0 && r.y < Screen.height && r.yMax > 0 && name != null)
 				{
-					Rect r = sprite.DrawnPosition;
 					Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} at ({1:0},{2:0}) {3:0}x{4:0} alpha {5:0.##}", name, r.x, r.y, r.width, r.height, sprite.Alpha));
 				}
 			}

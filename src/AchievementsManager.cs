@@ -419,10 +419,12 @@ public class AchievementsManager : MonoBehaviour
 	//Achievement Posting Functions
 	public static void PostAchievement(string id, bool wasObtained, string description, bool showPopup)
 	{
+		Social.ReportProgress(id, wasObtained ? 100 : 0, null);
 	}
 	
 	//Post Achievement Progress
 	public static void PostAchievementProgress(string id, double percentageComplete, string description)
 	{
+		Social.ReportProgress(id, percentageComplete * 100, null);
 	}
 }

@@ -307,8 +307,8 @@ public class CritterEscape : MonoBehaviour
 		}
 		GameplayActive = false;
 		SendToLevelScript("OnLevelFailed");
-		SaveProgress();
 		AchievementsManager.BatchUpdateAchievements();
+		SaveProgress();
 		Instance.StartCoroutine(Instance.ReloadAfterFailure());
 	}
 	
@@ -335,8 +335,8 @@ public class CritterEscape : MonoBehaviour
 			PlayerPrefs.SetInt("Level" + CurrentLevel + "Completed", 1);
 			PlayerPrefs.SetInt("LevelsCompleted", GetAchievementCount() + 1);
 		}
-		SaveProgress();
 		AchievementsManager.BatchUpdateAchievements();
+		SaveProgress();
 		if(Zones[CurrentZone].Chapters[CurrentChapter].Index == 4)
 		{
 			DisplayMenu("PostBonusMenu");

@@ -1,0 +1,150 @@
+using UnityEngine;
+using Xunit;
+
+public class GameManagerTests : GameTest
+{
+	public GameManagerTests()
+	{
+		Host.SceneBuilder = name =>
+		{
+			System.Type script = typeof(CritterEscape).Assembly.GetType(name);
+			if(script != null)
+			{
+				new GameObject(name).AddComponent(script);
+			}
+		};
+	}
+	
+	private static void Load(int level)
+	{
+		CritterEscape.LoadLevel(level);
+		Host.Step();
+	}
+	
+	[Fact]
+	public void LevelScriptsHearLoadStartFailAndComplete()
+	{
+		StartGame();
+		Load(80);
+		Assert.Equal(new[] { "Level80 Loaded", "Level80 Started" }, Host.Log.FindAll(l => l.StartsWith("Level80 ")));
+		Assert.IsType<HUD>(CritterEscape.CurrentMenu);
+		Assert.True(CritterEscape.GameplayActive);
+		
+		CritterEscape.FailLevel();
+		CritterEscape.FailLevel();
+		Assert.Single(Host.Log.FindAll(l => l == "Level80 Failed"));
+		Host.Run(2.5f);
+		Assert.Equal(2, Host.Log.FindAll(l => l == "Level80 Started").Count);
+		
+		CritterEscape.CompleteLevel();
+		Host.Step();
+		Assert.True(Logged("Level80 Completed"));
+		Assert.True(Logged("Level81 Started"));
+		Assert.Equal(1, CritterEscape.GetAchievementCount());
+		
+		Load(8);
+		Assert.False(Logged("Level8 Loaded"));
+		Assert.True(Logged("Level8 Started"));
+		Assert.IsType<PrologueHUD>(CritterEscape.CurrentMenu);
+		Load(86);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Level86"));
+		Load(99);
+		Assert.True(Logged("Level117 Loaded"));
+	}
+	
+	[Fact]
+	public void AchievementsUnlockOnceAcrossSessionsAndPostProgress()
+	{
+		StartGame();
+		Load(80);
+		CritterEscape.WelkGuardsKOd = 49;
+		AchievementsManager.CheckForAchievement("WelkGuardsKOd", ++CritterEscape.WelkGuardsKOd);
+		AchievementsManager.CheckForAchievement("KOdByTCB", 100);
+		AchievementsManager.CheckForAchievement("NoSuchCounter", 1);
+		CritterEscape.FailLevel();
+		// The unlock and the full progress bar.
+		Assert.Equal(2, Host.Log.FindAll(l => l == "ReportProgress 2836138755 100").Count);
+		Assert.True(Logged("Logging Unknown Achievement: NoSuchCounter"));
+		Assert.Equal(1, PlayerPrefs.GetInt("AC6"));
+		
+		// A later session: the saved flag keeps the unlock from posting again.
+		Host.Reset();
+		AchievementsManager.AchievmentUpdateList.Clear();
+		CritterEscape.CurrentMenu = null;
+		StartGame();
+		Assert.Equal(50, CritterEscape.WelkGuardsKOd);
+		AchievementsManager.CheckForAchievement("WelkGuardsKOd", 50);
+		AchievementsManager.BatchUpdateAchievements();
+		Assert.Single(Host.Log.FindAll(l => l == "ReportProgress 2836138755 100"));
+	}
+	
+	[Fact]
+	public void ACounterThatSkipsItsTargetDoesNotUnlock()
+	{
+		StartGame();
+		AchievementsManager.CheckForAchievement("WelkGuardsKOd", 49);
+		AchievementsManager.BatchUpdateAchievements();
+		AchievementsManager.CheckForAchievement("WelkGuardsKOd", 51);
+		AchievementsManager.BatchUpdateAchievements();
+		Assert.True(Logged("ReportProgress 2836138755 98"));
+		Assert.Equal(0, PlayerPrefs.GetInt("AC6"));
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("ReportProgress 2836138755 10"));
+	}
+	
+	[Fact]
+	public void TheFinalAchievementNeedsEveryTotal()
+	{
+		StartGame();
+		foreach(System.Reflection.FieldInfo field in typeof(CritterEscape).GetFields())
+		{
+			if(field.FieldType == typeof(int) && field.IsStatic && !field.IsLiteral)
+			{
+				field.SetValue(null, 1500);
+			}
+		}
+		AchievementsManager.CheckForFinalAchievement();
+		Assert.Equal(0, PlayerPrefs.GetInt("AC36"));
+		PlayerPrefs.SetInt("LevelsCompleted", 324);
+		AchievementsManager.CheckForFinalAchievement();
+		Assert.Equal(1, PlayerPrefs.GetInt("AC36"));
+	}
+	
+	[Fact]
+	public void SavedProgressSurvivesARestart()
+	{
+		StartGame();
+		CritterEscape.PlayerCrystalsPurchased = 30;
+		CritterEscape.PlayerCrystalsSpent = 12;
+		CritterEscape.ActiveHat = "Ninja";
+		CritterEscape.IsMuted = true;
+		CritterEscape.KOdByTraps = 7;
+		Application.Quit();
+		
+		Host.Reset();
+		CritterEscape.CurrentMenu = null;
+		CritterEscape.PlayerCrystalsPurchased = CritterEscape.PlayerCrystalsSpent = CritterEscape.KOdByTraps = 0;
+		StartGame();
+		Assert.Equal(18, CritterEscape.PlayerCrystals);
+		Assert.Equal("Ninja", CritterEscape.ActiveHat);
+		Assert.True(CritterEscape.IsMuted);
+		Assert.Equal(0f, AudioListener.volume);
+		Assert.Equal(7, CritterEscape.KOdByTraps);
+	}
+	
+	[Fact]
+	public void ACompletedBonusLevelShowsTheTallyAndMenusLeaveTheLevel()
+	{
+		StartGame();
+		Load(150);
+		CritterEscape.CompleteLevel();
+		Host.Step();
+		Assert.IsType<PostBonusMenu>(CritterEscape.CurrentMenu);
+		Assert.False(Logged("LoadLevel Level151"));
+		
+		CritterEscape.ReturnToLevelSelect();
+		Host.Step();
+		Assert.IsType<LevelSelect>(CritterEscape.CurrentMenu);
+		Assert.Equal(CritterEscape.MenuScene, Application.loadedLevelName);
+		Assert.False(CritterEscape.GameplayActive);
+	}
+}

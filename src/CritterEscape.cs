@@ -57,7 +57,7 @@ public class CritterEscape : MonoBehaviour
 		"EscapeAlertedGuardByPickup", "TotalButterfliesCollected", "TotalPickupsCollected", "RampagePickupsCollected", "GhostPickupsCollected",
 		"WelkHatPickupsCollected", "FlashPickupsCollected", "GaseousPickupsCollected", "ScientistsAlerted", "ScientistsKOd", "CagesOpened", "CrittersRescued",
 		"KOdByOozePit", "KOdByFirePit", "KOdByLaserGrid", "AlarmsCanceledByPickups", "SwitchesHit", "KOdEnemiesWithTraps", "KOdByTraps", "LevelsReplayed",
-		"PlayerCrystalsPurchased", "PlayerCrystalsSpent", "CurrentPrologueLevel" };
+		"CurrentPrologueLevel" };
 	
 	//---------------------------------------------------------------------------
 	// State
@@ -89,8 +89,23 @@ public class CritterEscape : MonoBehaviour
 	public static float EnemyViewMod = 1;
 	public static int TotalEnemies, EnemiesDefeated, TimesSeenByEnemies, RescuedCritters, LostCritters, InAppPurchasesThisSession, BonusTacosCollected, BonusTacosTotal;
 	
-	public static int PlayerCrystalsPurchased = 0;
-	public static int PlayerCrystalsSpent = 0;
+	private static int crystalsPurchased, crystalsSpent;
+	
+	/// <summary>
+	/// Saved as soon as it changes, so no purchase or spend is lost.
+	/// </summary>
+	public static int PlayerCrystalsPurchased
+	{
+		get { return crystalsPurchased; }
+		set { crystalsPurchased = value; PlayerPrefs.SetInt("PlayerCrystalsPurchased", value); PlayerPrefs.Save(); }
+	}
+	
+	public static int PlayerCrystalsSpent
+	{
+		get { return crystalsSpent; }
+		set { crystalsSpent = value; PlayerPrefs.SetInt("PlayerCrystalsSpent", value); PlayerPrefs.Save(); }
+	}
+	
 	public static int PlayerCrystals
 	{
 		get { return PlayerCrystalsPurchased - PlayerCrystalsSpent; }
@@ -146,6 +161,8 @@ public class CritterEscape : MonoBehaviour
 		if(CurrentMenu != null)
 		{
 			CurrentMenu.GetType().GetMethod("Close").Invoke(null, null);
+			// A closed screen reads no more input, even in the frame it is removed.
+			CurrentMenu.StopAllCoroutines();
 			Destroy(CurrentMenu);
 		}
 		SpriteCollection.RemoveLayers();
@@ -197,6 +214,8 @@ public class CritterEscape : MonoBehaviour
 		{
 			typeof(CritterEscape).GetField(key).SetValue(null, PlayerPrefs.GetInt(key, key == "CurrentPrologueLevel" ? 1 : 0));
 		}
+		crystalsPurchased = PlayerPrefs.GetInt("PlayerCrystalsPurchased");
+		crystalsSpent = PlayerPrefs.GetInt("PlayerCrystalsSpent");
 		IsMuted = PlayerPrefs.GetInt("IsMuted") == 1;
 		AudioListener.volume = IsMuted ? 0 : 1;
 		ActiveHat = PlayerPrefs.GetString("ActiveHat", "");

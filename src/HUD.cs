@@ -32,6 +32,7 @@ public class HUD : MonoBehaviour
 	
 	public static void Close()
 	{
+		PauseButton = null;
 	}
 	
 	private void Awake()

@@ -975,6 +975,14 @@ public class PauseMenu : MonoBehaviour
 
     public static void ShowPurchaseDialogue(string title, string msg, bool notSkippable)
     {
+        ShowingErrorPanel = true;
+        CannotSkipDialogue = notSkippable;
+        if (LoadingBG != null) SpriteCollection.Remove(mLoadingLayer, LoadingBG);
+        LoadingBG = new Sprite(HUDAtlas);
+        SpriteCollection.PushBack(mLoadingLayer, LoadingBG);
+        LoadingBG.TexturePosition = new Rect(GUIAtlas.HUDAtlas_GRAPHIC_Fader);
+        LoadingBG.ScreenPosition = new Rect(0, 0, Screen.width, Screen.height);
+        LoadingBG.Alpha = 0.85f;
     }
 
     /// <summary>

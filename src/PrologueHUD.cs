@@ -43,6 +43,7 @@ public class PrologueHUD : HUD
 	
 	public static new void Close()
 	{
+		HUD.Close();
 		Tooltip = null;
 	}
 	

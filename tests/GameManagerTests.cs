@@ -95,18 +95,27 @@ public class GameManagerTests : GameTest
 	public void TheFinalAchievementNeedsEveryTotal()
 	{
 		StartGame();
-		foreach(System.Reflection.FieldInfo field in typeof(CritterEscape).GetFields())
+		System.Reflection.FieldInfo[] counters = System.Array.FindAll(typeof(CritterEscape).GetFields(), f => f.FieldType == typeof(int));
+		object[] kept = System.Array.ConvertAll(counters, f => f.GetValue(null));
+		try
 		{
-			if(field.FieldType == typeof(int) && field.IsStatic && !field.IsLiteral)
+			foreach(System.Reflection.FieldInfo field in counters)
 			{
 				field.SetValue(null, 1500);
 			}
+			AchievementsManager.CheckForFinalAchievement();
+			Assert.Equal(0, PlayerPrefs.GetInt("AC36"));
+			PlayerPrefs.SetInt("LevelsCompleted", 324);
+			AchievementsManager.CheckForFinalAchievement();
+			Assert.Equal(1, PlayerPrefs.GetInt("AC36"));
 		}
-		AchievementsManager.CheckForFinalAchievement();
-		Assert.Equal(0, PlayerPrefs.GetInt("AC36"));
-		PlayerPrefs.SetInt("LevelsCompleted", 324);
-		AchievementsManager.CheckForFinalAchievement();
-		Assert.Equal(1, PlayerPrefs.GetInt("AC36"));
+		finally
+		{
+			for(int i = 0; i < counters.Length; i++)
+			{
+				counters[i].SetValue(null, kept[i]);
+			}
+		}
 	}
 	
 	[Fact]
@@ -115,6 +124,11 @@ public class GameManagerTests : GameTest
 		StartGame();
 		CritterEscape.PlayerCrystalsPurchased = 30;
 		CritterEscape.PlayerCrystalsSpent = 12;
+		// A purchase or spend is kept even when the game is never quit.
+		Host.Reset();
+		Assert.Equal(12, PlayerPrefs.GetInt("PlayerCrystalsSpent"));
+		CritterEscape.CurrentMenu = null;
+		StartGame();
 		CritterEscape.ActiveHat = "Ninja";
 		CritterEscape.IsMuted = true;
 		CritterEscape.KOdByTraps = 7;
@@ -122,7 +136,7 @@ public class GameManagerTests : GameTest
 		
 		Host.Reset();
 		CritterEscape.CurrentMenu = null;
-		CritterEscape.PlayerCrystalsPurchased = CritterEscape.PlayerCrystalsSpent = CritterEscape.KOdByTraps = 0;
+		CritterEscape.KOdByTraps = 0;
 		StartGame();
 		Assert.Equal(18, CritterEscape.PlayerCrystals);
 		Assert.Equal("Ninja", CritterEscape.ActiveHat);

@@ -1,26 +1,47 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// SKELETON
+/// <summary>
+/// A character of the game: the player, a critter or an enemy. Assailants are the enemies chasing
+/// it.
+/// </summary>
 public class CECharacter : CEUnit
 {
-	public Transform CachedTransform;
-	public Collider CachedCollider;
-	public List<CECharacter> Assailants = new List<CECharacter>();
-	public bool HasDied;
-	public bool ObeysAnimationStates;
-	public float Speed, RunSpeed, WaypointLeeway, CompletionLeeway;
-	public bool AtDestination;
-	public void SetFaction(string faction) { }
-	public void ActivateAI(float seconds) { }
-	public void SetDestination(Vector3 destination) { }
-	public bool Encumbered() { return false; }
-	public virtual void OnWaypointReached() { }
-	public virtual void OnDestinationReached() { }
-	public virtual void OnAITick() { }
-	public virtual void OnStatModified(string theStat, float byAmount) { }
-	public virtual void Die() { HasDied = true; }
-	public virtual void Burn() { }
-	public virtual void Melt() { }
-	public virtual void Slice() { }
+    public Collider CachedCollider;
+    public List<CECharacter> Assailants = new List<CECharacter>();
+    public bool HasDied;
+    public float RunSpeed = 9;
+
+    public override void OnInitialized()
+    {
+        base.OnInitialized();
+        CachedCollider = collider;
+    }
+
+    public virtual void OnStatModified(string theStat, float byAmount)
+    {
+    }
+
+    public virtual void Die()
+    {
+        HasDied = true;
+    }
+
+    /// <summary>
+    /// Burn, Melt and Slice only stop the character here; whether it dies is the subclass's call.
+    /// </summary>
+    public virtual void Burn()
+    {
+        Speed = 0;
+    }
+
+    public virtual void Melt()
+    {
+        Speed = 0;
+    }
+
+    public virtual void Slice()
+    {
+        Speed = 0;
+    }
 }

@@ -17,9 +17,28 @@ public class CETrap : REActor {
 
     public List<Collider> ResidingColliders;
 
+    /// <summary>
+    /// Hits the character on obj when the trap affects its side: Team1 (player and critters)
+    /// counts in KOdByTraps, enemies in KOdEnemiesWithTraps.
+    /// </summary>
     public virtual void OnTriggerCharacter(Collider obj)
     {
-    
+        CECharacter character = obj.GetComponent<CECharacter>();
+        if (character == null)
+        {
+            return;
+        }
+        if (character.Faction == "Team1")
+        {
+            if (AffectsPlayer)
+            {
+                AchievementsManager.CheckForAchievement("KOdByTraps", CritterEscape.KOdByTraps += 1);
+                character.Die();
+            }
+        } else if (AffectsEnemies) {
+            AchievementsManager.CheckForAchievement("KOdEnemiesWithTraps", CritterEscape.KOdEnemiesWithTraps += 1);
+            character.Die();
+        }
     }
 
     public void StartActivationTimer()
@@ -86,6 +105,7 @@ public class CETrap : REActor {
     {
         base.OnInitialized();
         ResidingColliders = new List<Collider> ();
+        StartActivationTimer();
     }
 
     public override void OnDestroyed()

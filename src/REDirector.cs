@@ -1,7 +1,18 @@
 using UnityEngine;
 
-// SKELETON
+/// <summary>
+/// An actor that activates the actors it directs when it is activated.
+/// </summary>
 public class REDirector : REActor
 {
-	public REActor[] Targets;
+    public REActor[] Targets = new REActor[0];
+
+    public override void OnActivate(GameObject source)
+    {
+        base.OnActivate(source);
+        foreach (REActor target in Targets)
+        {
+            target.Activate(gameObject);
+        }
+    }
 }

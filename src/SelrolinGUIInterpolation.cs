@@ -50,9 +50,8 @@ public class SelrolinGUIInterpolation : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The eased progress for t in 0..1: 0 at the start and 1 at the end for every type. ELASTIC
-	/// overshoots before settling; the thumps rise above 1 and come back (SHORTTHUMP within the
-	/// first quarter of the time).
+	/// The eased progress from 0 to 1 for t in 0..1. ELASTIC overshoots before settling; the thumps
+	/// go straight and get their pulse from Pulse.
 	/// </summary>
 	public static float Ease(InterpolationTypes type, float t)
 	{
@@ -64,27 +63,39 @@ public class SelrolinGUIInterpolation : MonoBehaviour
 			return 1 - (1 - t) * (1 - t);
 		case InterpolationTypes.ELASTIC:
 			return t >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * t) * Mathf.Cos(t * 3 * Mathf.PI);
-		case InterpolationTypes.THUMP:
-			return t + 0.3f * Mathf.Sin(t * Mathf.PI);
 		default:
-			return t + (t < 0.25f ? 0.2f * Mathf.Sin(t * 4 * Mathf.PI) : 0);
+			return t;
 		}
+	}
+	
+	/// <summary>
+	/// How far above the target a thump swells, as a share of the target: THUMP over the whole
+	/// time, SHORTTHUMP within its first quarter; 0 at the start and the end.
+	/// </summary>
+	public static float Pulse(InterpolationTypes type, float t)
+	{
+		if(type == InterpolationTypes.THUMP)
+		{
+			return 0.3f * Mathf.Sin(t * Mathf.PI);
+		}
+		return type == InterpolationTypes.SHORTTHUMP && t < 0.25f ? 0.2f * Mathf.Sin(t * 4 * Mathf.PI) : 0;
 	}
 	
 	private static bool Apply(Tween tween, float now)
 	{
 		float t = tween.Seconds <= 0 ? 1 : Mathf.Clamp01(now / tween.Seconds);
 		float e = Ease(tween.Type, t);
+		float pulse = Pulse(tween.Type, t);
 		switch(tween.Mod)
 		{
 		case ModTypes.SCALE:
-			tween.Target.Scale = tween.From.x + (tween.To.x - tween.From.x) * e;
+			tween.Target.Scale = tween.From.x + (tween.To.x - tween.From.x) * e + tween.To.x * pulse;
 			break;
 		case ModTypes.ALPHA:
-			tween.Target.Alpha = tween.From.x + (tween.To.x - tween.From.x) * e;
+			tween.Target.Alpha = tween.From.x + (tween.To.x - tween.From.x) * e + tween.To.x * pulse;
 			break;
 		default:
-			Vector2 offset = new Vector2(tween.From.x + (tween.To.x - tween.From.x) * e, tween.From.y + (tween.To.y - tween.From.y) * e);
+			Vector2 offset = new Vector2(tween.From.x + (tween.To.x - tween.From.x) * e + tween.To.x * pulse, tween.From.y + (tween.To.y - tween.From.y) * e + tween.To.y * pulse);
 			Rect r = tween.Target.ScreenPosition;
 			tween.Target.ScreenPosition = new Rect(r.x + offset.x - tween.Applied.x, r.y + offset.y - tween.Applied.y, r.width, r.height);
 			tween.Applied = offset;

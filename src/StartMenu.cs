@@ -231,12 +231,9 @@ public class StartMenu : MonoBehaviour
 	
 	void Start()
 	{
-		if(IsShowingAdExclamation == true)
-		{
-			// Started by name, which lets it be stopped by name. It only starts if the exclamation
-			// was shown before this component started.
-			StartCoroutine("AdExclamationLoop");
-		}
+		// Started by name, which lets it be stopped by name. It runs while the title is up, so an
+		// exclamation the ad network shows at any time pulses.
+		StartCoroutine("AdExclamationLoop");
 	}
 	
 	IEnumerator AdExclamationLoop()

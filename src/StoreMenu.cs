@@ -459,7 +459,7 @@ public class StoreMenu : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            CritterEscape.DisplayMenu("StartMenu");
+            StartCoroutine("BackHit");
             return;
         }
         if (Input.GetKeyDown(KeyCode.Menu))

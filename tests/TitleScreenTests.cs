@@ -85,5 +85,9 @@ public class TitleScreenTests : GameTest
 			Assert.Equal(30f, sprite.ScreenPosition.x, 3);
 			Assert.Equal(-40f, sprite.ScreenPosition.y, 3);
 		}
+		Sprite thumped = new Sprite(null);
+		SelrolinGUIInterpolation.InterpolateGUI(thumped, SelrolinGUIInterpolation.ModTypes.SCALE, SelrolinGUIInterpolation.InterpolationTypes.THUMP, new Vector3(1, 0, 0), new Vector3(1, 0, 0), 1);
+		Host.Run(0.5f);
+		Assert.True(thumped.Scale > 1.2f);
 	}
 }

@@ -13,8 +13,7 @@ public class ChapterSelect : MonoBehaviour
 	public static List<TextLabel> ChapterLabels = new List<TextLabel>();
 	public static Sprite ButtonBack;
 	
-	protected Vector2 mouseDown;
-	protected bool mouseDownLastFrame;
+	private TapReader taps = new TapReader();
 	
 	public static int Setup()
 	{
@@ -88,33 +87,23 @@ public class ChapterSelect : MonoBehaviour
 				yield break;
 			}
 			
-			bool mouseDownThisFrame = Input.GetMouseButton(0);
-			Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			if(!mouseDownLastFrame && mouseDownThisFrame)
-			{
-				mouseDown = mouse;
-			}
-			bool released = mouseDownLastFrame && !mouseDownThisFrame;
-			mouseDownLastFrame = mouseDownThisFrame;
-			if(!released)
+			if(!taps.Released())
 			{
 				continue;
 			}
 			
-			if(ButtonBack.ScreenPosition.Contains(mouseDown) && ButtonBack.ScreenPosition.Contains(mouse))
+			if(taps.Tapped(ButtonBack))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("StartMenu");
 				yield break;
 			}
-			for(int i = 0; i < ChapterButtons.Count; i++)
+			int tapped = ChapterButtons.FindIndex(taps.Tapped);
+			if(tapped >= 0)
 			{
-				if(ChapterButtons[i].ScreenPosition.Contains(mouseDown) && ChapterButtons[i].ScreenPosition.Contains(mouse))
-				{
-					CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
-					OpenChapter(i);
-					yield break;
-				}
+				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
+				OpenChapter(tapped);
+				yield break;
 			}
 		}
 	}

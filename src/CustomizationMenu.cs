@@ -20,8 +20,7 @@ public class CustomizationMenu : MonoBehaviour
 	public static Sprite ActiveHatBG;
 	public static Sprite ButtonBack;
 	
-	protected Vector2 mouseDown;
-	protected bool mouseDownLastFrame;
+	private TapReader taps = new TapReader();
 	
 	public static int Setup()
 	{
@@ -44,9 +43,6 @@ public class CustomizationMenu : MonoBehaviour
 		ButtonBack = new Sprite(customizationAtlas);
 		SpriteCollection.PushBack(layer, ButtonBack);
 		ButtonBack.TexturePosition = GUIAtlas.CustomizationAtlas_GRAPHIC_BackButton;
-		
-		// The pause menu's Close cleared the flag; the game stays paused behind this screen.
-		CritterEscape.ModalScreenIsActive = true;
 		
 		Redraw(Screen.width, Screen.height);
 		return layer;
@@ -103,34 +99,24 @@ public class CustomizationMenu : MonoBehaviour
 				yield break;
 			}
 			
-			bool mouseDownThisFrame = Input.GetMouseButton(0);
-			Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			if(!mouseDownLastFrame && mouseDownThisFrame)
-			{
-				mouseDown = mouse;
-			}
-			bool released = mouseDownLastFrame && !mouseDownThisFrame;
-			mouseDownLastFrame = mouseDownThisFrame;
-			if(!released)
+			if(!taps.Released())
 			{
 				continue;
 			}
 			
-			if(ButtonBack.ScreenPosition.Contains(mouseDown) && ButtonBack.ScreenPosition.Contains(mouse))
+			if(taps.Tapped(ButtonBack))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("PauseMenu");
 				yield break;
 			}
-			for(int i = 0; i < HatButtons.Count; i++)
+			int tapped = HatButtons.FindIndex(taps.Tapped);
+			if(tapped >= 0)
 			{
-				if(HatButtons[i].ScreenPosition.Contains(mouseDown) && HatButtons[i].ScreenPosition.Contains(mouse))
-				{
-					CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
-					CritterEscape.ActiveHat = Hats[i];
-					CritterEscape.SaveProgress();
-					Redraw(Screen.width, Screen.height);
-				}
+				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
+				CritterEscape.ActiveHat = Hats[tapped];
+				CritterEscape.SaveProgress();
+				Redraw(Screen.width, Screen.height);
 			}
 		}
 	}

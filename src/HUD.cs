@@ -9,8 +9,7 @@ public class HUD : MonoBehaviour
 {
 	public static Sprite PauseButton;
 	
-	protected Vector2 mouseDown;
-	protected bool mouseDownLastFrame;
+	private TapReader taps = new TapReader();
 	
 	public static int Setup()
 	{
@@ -45,36 +44,12 @@ public class HUD : MonoBehaviour
 		while(true)
 		{
 			yield return new WaitForEndOfFrame();
-			if(ReadInput(PauseButton))
+			if((taps.Released() && taps.Tapped(PauseButton)) || Input.GetKeyDown(KeyCode.Escape))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.PauseGame();
 				yield break;
 			}
 		}
-	}
-	
-	/// <summary>
-	/// True for Escape, or when a press and its release both fall on the button.
-	/// </summary>
-	protected bool ReadInput(Sprite button)
-	{
-		if(Input.GetKeyDown(KeyCode.Escape))
-		{
-			return true;
-		}
-		bool mouseDownThisFrame = Input.GetMouseButton(0);
-		Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-		bool tapped = false;
-		if(!mouseDownLastFrame && mouseDownThisFrame)
-		{
-			mouseDown = mouse;
-		}
-		if(mouseDownLastFrame && !mouseDownThisFrame)
-		{
-			tapped = button.ScreenPosition.Contains(mouseDown) && button.ScreenPosition.Contains(mouse);
-		}
-		mouseDownLastFrame = mouseDownThisFrame;
-		return tapped;
 	}
 }

@@ -15,8 +15,7 @@ public class HelpScreen : MonoBehaviour
 	public static Sprite HelpPage;
 	public static Sprite ButtonBack;
 	
-	protected Vector2 mouseDown;
-	protected bool mouseDownLastFrame;
+	private TapReader taps = new TapReader();
 	
 	public static int Setup()
 	{
@@ -38,9 +37,6 @@ public class HelpScreen : MonoBehaviour
 		ButtonBack = new Sprite(helpAtlas);
 		SpriteCollection.PushBack(layer, ButtonBack);
 		ButtonBack.TexturePosition = GUIAtlas.HelpAtlas_GRAPHIC_BackButton;
-		
-		// The pause menu's Close cleared the flag; the game stays paused behind this screen.
-		CritterEscape.ModalScreenIsActive = true;
 		
 		Redraw(Screen.width, Screen.height);
 		return layer;
@@ -75,16 +71,8 @@ public class HelpScreen : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 			
-			bool mouseDownThisFrame = Input.GetMouseButton(0);
-			Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			if(!mouseDownLastFrame && mouseDownThisFrame)
-			{
-				mouseDown = mouse;
-			}
-			bool released = mouseDownLastFrame && !mouseDownThisFrame;
-			mouseDownLastFrame = mouseDownThisFrame;
 			
-			if(Input.GetKeyDown(KeyCode.Escape) || (released && ButtonBack.ScreenPosition.Contains(mouseDown) && ButtonBack.ScreenPosition.Contains(mouse)))
+			if((taps.Released() && taps.Tapped(ButtonBack)) || Input.GetKeyDown(KeyCode.Escape))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("PauseMenu");

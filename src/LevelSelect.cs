@@ -12,8 +12,7 @@ public class LevelSelect : MonoBehaviour
 	public static List<TextLabel> LevelLabels = new List<TextLabel>();
 	public static Sprite ButtonBack;
 	
-	protected Vector2 mouseDown;
-	protected bool mouseDownLastFrame;
+	private TapReader taps = new TapReader();
 	
 	public static int Setup()
 	{
@@ -90,33 +89,23 @@ public class LevelSelect : MonoBehaviour
 				yield break;
 			}
 			
-			bool mouseDownThisFrame = Input.GetMouseButton(0);
-			Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			if(!mouseDownLastFrame && mouseDownThisFrame)
-			{
-				mouseDown = mouse;
-			}
-			bool released = mouseDownLastFrame && !mouseDownThisFrame;
-			mouseDownLastFrame = mouseDownThisFrame;
-			if(!released)
+			if(!taps.Released())
 			{
 				continue;
 			}
 			
-			if(ButtonBack.ScreenPosition.Contains(mouseDown) && ButtonBack.ScreenPosition.Contains(mouse))
+			if(taps.Tapped(ButtonBack))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("ChapterSelect");
 				yield break;
 			}
-			for(int i = 0; i < LevelButtons.Count; i++)
+			int tapped = LevelButtons.FindIndex(taps.Tapped);
+			if(tapped >= 0)
 			{
-				if(LevelButtons[i].ScreenPosition.Contains(mouseDown) && LevelButtons[i].ScreenPosition.Contains(mouse))
-				{
-					CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
-					CritterEscape.LoadLevel(36 * CritterEscape.CurrentChapter + i + 1);
-					yield break;
-				}
+				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
+				CritterEscape.LoadLevel(36 * CritterEscape.CurrentChapter + tapped + 1);
+				yield break;
 			}
 		}
 	}

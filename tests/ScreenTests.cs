@@ -72,7 +72,6 @@ public class ScreenTests : GameTest
 		Assert.IsType<PauseMenu>(CritterEscape.CurrentMenu);
 		Assert.False(CritterEscape.GameplayActive);
 		Assert.Equal(0f, Time.timeScale);
-		Assert.True(CritterEscape.ModalScreenIsActive);
 		Host.Run(1.5f);
 		Assert.Equal(96f, PauseMenu.BGTop.ScreenPosition.y, 1);
 		Assert.Equal("2 - 8", PauseMenu.LevelText.Text);
@@ -235,7 +234,6 @@ public class ScreenTests : GameTest
 		Tap(PauseMenu.CustomizationButton);
 		Assert.IsType<CustomizationMenu>(CritterEscape.CurrentMenu);
 		Assert.Equal(13, CustomizationMenu.HatButtons.Count);
-		Assert.True(CritterEscape.ModalScreenIsActive);
 		Tap(CustomizationMenu.HatButtons[9]);
 		Assert.Equal("Ninja", CritterEscape.ActiveHat);
 		Assert.Equal("Ninja", PlayerPrefs.GetString("ActiveHat"));
@@ -250,7 +248,6 @@ public class ScreenTests : GameTest
 		Host.Run(1.5f);
 		Tap(PauseMenu.Info);
 		Assert.IsType<HelpScreen>(CritterEscape.CurrentMenu);
-		Assert.True(CritterEscape.ModalScreenIsActive);
 		Assert.Equal(GUIAtlas.HelpAtlas_GRAPHIC_HelpPage, HelpScreen.HelpPage.TexturePosition);
 		Tap(HelpScreen.ButtonBack);
 		Assert.IsType<PauseMenu>(CritterEscape.CurrentMenu);

@@ -12,6 +12,11 @@ public class GameManagerTests : GameTest
 			{
 				new GameObject(name).AddComponent(script);
 			}
+			new GameObject("Player").AddComponent<BoxCollider>().gameObject.AddComponent<CEPlayer>();
+			GameObject finish = new GameObject("Finish");
+			finish.tag = "FinishPoint";
+			finish.transform.position = new Vector3(10, 0, 0);
+			finish.AddComponent<BoxCollider>().isTrigger = true;
 		};
 	}
 	
@@ -30,13 +35,14 @@ public class GameManagerTests : GameTest
 		Assert.IsType<HUD>(CritterEscape.CurrentMenu);
 		Assert.True(CritterEscape.GameplayActive);
 		
-		CritterEscape.FailLevel();
-		CritterEscape.FailLevel();
+		CritterEscape.Player.SetCaught(null);
+		CritterEscape.Player.SetSplattered();
 		Assert.Single(Host.Log.FindAll(l => l == "Level80 Failed"));
 		Host.Run(2.5f);
 		Assert.Equal(2, Host.Log.FindAll(l => l == "Level80 Started").Count);
 		
-		CritterEscape.CompleteLevel();
+		CritterEscape.Player.transform.position = new Vector3(10, 0, 0);
+		Host.Step();
 		Host.Step();
 		Assert.True(Logged("Level80 Completed"));
 		Assert.True(Logged("Level81 Started"));

@@ -81,24 +81,14 @@ public class ChapterSelect : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 			
-			if(Input.GetKeyDown(KeyCode.Escape))
-			{
-				CritterEscape.DisplayMenu("StartMenu");
-				yield break;
-			}
-			
-			if(!taps.Released())
-			{
-				continue;
-			}
-			
-			if(taps.Tapped(ButtonBack))
+			bool released = taps.Released();
+			if((released && taps.Tapped(ButtonBack)) || Input.GetKeyDown(KeyCode.Escape))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("StartMenu");
 				yield break;
 			}
-			int tapped = ChapterButtons.FindIndex(taps.Tapped);
+			int tapped = released ? ChapterButtons.FindIndex(taps.Tapped) : -1;
 			if(tapped >= 0)
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);

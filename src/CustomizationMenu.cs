@@ -93,24 +93,14 @@ public class CustomizationMenu : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 			
-			if(Input.GetKeyDown(KeyCode.Escape))
-			{
-				CritterEscape.DisplayMenu("PauseMenu");
-				yield break;
-			}
-			
-			if(!taps.Released())
-			{
-				continue;
-			}
-			
-			if(taps.Tapped(ButtonBack))
+			bool released = taps.Released();
+			if((released && taps.Tapped(ButtonBack)) || Input.GetKeyDown(KeyCode.Escape))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("PauseMenu");
 				yield break;
 			}
-			int tapped = HatButtons.FindIndex(taps.Tapped);
+			int tapped = released ? HatButtons.FindIndex(taps.Tapped) : -1;
 			if(tapped >= 0)
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);

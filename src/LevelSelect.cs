@@ -83,24 +83,14 @@ public class LevelSelect : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 			
-			if(Input.GetKeyDown(KeyCode.Escape))
-			{
-				CritterEscape.DisplayMenu("ChapterSelect");
-				yield break;
-			}
-			
-			if(!taps.Released())
-			{
-				continue;
-			}
-			
-			if(taps.Tapped(ButtonBack))
+			bool released = taps.Released();
+			if((released && taps.Tapped(ButtonBack)) || Input.GetKeyDown(KeyCode.Escape))
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				CritterEscape.DisplayMenu("ChapterSelect");
 				yield break;
 			}
-			int tapped = LevelButtons.FindIndex(taps.Tapped);
+			int tapped = released ? LevelButtons.FindIndex(taps.Tapped) : -1;
 			if(tapped >= 0)
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);

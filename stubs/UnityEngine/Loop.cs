@@ -208,7 +208,7 @@ namespace UnityEngine
             Step();
         }
 
-        /// <summary>The key reads as down (GetKeyDown and GetKey) during the next frame only.</summary>
+        /// <summary>The key reads as down (GetKeyDown) during the next frame only.</summary>
         public static void PressKey(KeyCode key)
         {
             keysThisFrame.Add(key);
@@ -309,7 +309,7 @@ namespace UnityEngine
                 object result = method.Invoke(b, args);
                 if (result is IEnumerator routine)
                 {
-                    StartCoroutine(b, routine, null);
+                    StartCoroutine(b, routine);
                 }
             }
             catch (TargetInvocationException e)
@@ -330,44 +330,6 @@ namespace UnityEngine
             }
             b.awoken = true;
             Call(b, "Awake", Type.EmptyTypes, null);
-        }
-
-        internal static void SendMessage(GameObject go, string name, bool hasValue, object value)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (Component c in go.components.ToArray())
-            {
-                if (c.destroyed || !(c is MonoBehaviour b))
-                {
-                    continue;
-                }
-                MethodInfo chosen = null;
-                for (Type t = b.GetType(); t != null && chosen == null; t = t.BaseType)
-                {
-                    foreach (MethodInfo m in t.GetMethods(flags))
-                    {
-                        if (m.Name != name || m.IsGenericMethodDefinition)
-                        {
-                            continue;
-                        }
-                        ParameterInfo[] ps = m.GetParameters();
-                        if (hasValue && ps.Length == 1
-                            && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)))
-                        {
-                            chosen = m;
-                            break;
-                        }
-                        if (ps.Length == 0 && chosen == null)
-                        {
-                            chosen = m;
-                        }
-                    }
-                }
-                if (chosen != null)
-                {
-                    Invoke(b, chosen, chosen.GetParameters().Length == 1 ? new[] { value } : null);
-                }
-            }
         }
 
         /// <summary>Logs "Exception: ..." like the engine and keeps the exception in Errors.</summary>
@@ -404,23 +366,23 @@ namespace UnityEngine
 
         // ---- coroutines -----------------------------------------------------------------------
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
                 throw new NullReferenceException("StartCoroutine needs a routine.");
             }
-            Coroutine co = new Coroutine(owner, routine, methodName);
+            Coroutine co = new Coroutine(owner, routine);
             coroutines.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
             {
-                if (ReferenceEquals(co.owner, owner) && (methodName == null || co.methodName == methodName))
+                if (ReferenceEquals(co.owner, owner))
                 {
                     co.done = true;
                 }
@@ -856,18 +818,16 @@ namespace UnityEngine
 
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal readonly string methodName;
         internal bool done;
         internal WaitKind kind;
         internal int readyFrame;
         internal double readyTime;
         internal Coroutine nested;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             this.routine = routine;
-            this.methodName = methodName;
         }
     }
 }

@@ -28,11 +28,6 @@ namespace UnityEngine
             set => objectName = value;
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         /// <summary>Destroyed at the end of the current frame.</summary>
         public static void Destroy(Object obj)
         {
@@ -251,16 +246,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public void SendMessage(string methodName)
-        {
-            Host.SendMessage(this, methodName, false, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Host.SendMessage(this, methodName, true, value);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Host.sceneObjects)
@@ -317,16 +302,6 @@ namespace UnityEngine
             return owner.GetComponentsInChildren<T>();
         }
 
-        public void SendMessage(string methodName)
-        {
-            owner.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            owner.SendMessage(methodName, value);
-        }
-
         /// <summary>Copies the engine-side state of a component of the same type (Instantiate).</summary>
         internal virtual void CopyFrom(Component original)
         {
@@ -357,7 +332,7 @@ namespace UnityEngine
         /// <summary>Runs the routine up to its first yield now; the frame loop resumes it.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Host.StartCoroutine(this, routine, null);
+            return Host.StartCoroutine(this, routine);
         }
 
         /// <summary>Starts the parameterless IEnumerator method of that name (any visibility).</summary>
@@ -380,17 +355,12 @@ namespace UnityEngine
                 Host.ReportError(e.InnerException ?? e);
                 return null;
             }
-            return Host.StartCoroutine(this, routine, methodName);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Host.StopCoroutines(this, methodName);
+            return Host.StartCoroutine(this, routine);
         }
 
         public void StopAllCoroutines()
         {
-            Host.StopCoroutines(this, null);
+            Host.StopCoroutines(this);
         }
 
         public static void print(object message)
@@ -460,13 +430,6 @@ namespace UnityEngine
                     value.children.Add(this);
                 }
             }
-        }
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public Vector3 forward => worldRotation * Vector3.forward;

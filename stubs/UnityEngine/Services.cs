@@ -100,11 +100,6 @@ namespace UnityEngine
             return Host.keysThisFrame.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return Host.keysThisFrame.Contains(key);
-        }
-
         public static bool GetMouseButton(int button)
         {
             return button == 0 && Host.mouseDown;
@@ -152,16 +147,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             values[key] = value ?? "";
-        }
-
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
         }
 
         public static void Save()

@@ -354,6 +354,7 @@ public class AchievementsManager : MonoBehaviour
 				break;
 			}
 		}
+		AchievmentUpdateList.Clear();
 		
 		//Final Achievement Check
 		CheckForFinalAchievement();

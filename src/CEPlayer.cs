@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's critter. Being caught or splattered fails the level once; reaching the
-/// FinishPoint completes it. Each bought power stays on for the rest of the level.
+/// FinishPoint completes it, unless it has died. Each bought power stays on for the rest of the level.
 /// </summary>
 public class CEPlayer : CECharacter
 {
@@ -31,7 +31,7 @@ public class CEPlayer : CECharacter
 
     void OnTriggerEnter(Collider obj)
     {
-        if (obj.tag == "FinishPoint")
+        if (obj.tag == "FinishPoint" && !HasDied)
         {
             CritterEscape.CompleteLevel();
         }

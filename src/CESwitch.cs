@@ -11,6 +11,7 @@ public class CESwitch : REDirector {
         if (IsActive && obj.gameObject.GetComponent<CEPlayer>() != null)
         {
             Activate(obj.gameObject);
+            AchievementsManager.CheckForAchievement("SwitchesHit", CritterEscape.SwitchesHit += 1);
         }
     }
 

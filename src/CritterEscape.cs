@@ -354,6 +354,10 @@ public class CritterEscape : MonoBehaviour
 			PlayerPrefs.SetInt("Level" + CurrentLevel + "Completed", 1);
 			PlayerPrefs.SetInt("LevelsCompleted", GetAchievementCount() + 1);
 		}
+		else
+		{
+			AchievementsManager.CheckForAchievement("LevelsReplayed", LevelsReplayed += 1);
+		}
 		AchievementsManager.BatchUpdateAchievements();
 		SaveProgress();
 		if(Zones[CurrentZone].Chapters[CurrentChapter].Index == 4)
@@ -377,8 +381,16 @@ public class CritterEscape : MonoBehaviour
 		DisplayMenu("PauseMenu");
 	}
 	
+	/// <summary>
+	/// Loads the next level; after the zone's last level the game goes back to the chapter select.
+	/// </summary>
 	public static void NextLevel()
 	{
+		if(CurrentLevel / 36 >= Zones[CurrentZone].Chapters.Length)
+		{
+			ReturnToChapterSelect();
+			return;
+		}
 		LoadLevel(CurrentLevel + 1);
 	}
 	
@@ -406,6 +418,8 @@ public class CritterEscape : MonoBehaviour
 	
 	private static void LeaveLevel()
 	{
+		// A failed level's pending reload is dropped with it.
+		Instance.StopAllCoroutines();
 		GameplayActive = false;
 		Time.timeScale = 1;
 		Player = null;

@@ -338,6 +338,7 @@ public class StartMenu : MonoBehaviour
 			{
 				CritterEscape.PlaySound(CritterEscape.sClick, Vector3.zero);
 				
+				AboutPage.ResetPositions();
 				CritterEscape.DisplayMenu("AboutPage");
 			}
 			else

@@ -373,6 +373,7 @@ public class CharacterTests : GameTest
 		CritterEscape.Player.CachedTransform.position = Vector3.zero;
 		Host.Step();
 		Assert.True(door.IsActive);
+		Assert.Equal(1, CritterEscape.SwitchesHit);
 	}
 	
 	[Fact]

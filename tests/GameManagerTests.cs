@@ -48,6 +48,21 @@ public class GameManagerTests : GameTest
 		Assert.True(Logged("Level81 Started"));
 		Assert.Equal(1, CritterEscape.GetAchievementCount());
 		
+		// A caught player cannot finish, and leaving its level for the menus drops the reload.
+		CritterEscape.Player.SetCaught(null);
+		Host.PressKey(KeyCode.Escape);
+		Host.Step();
+		Host.PressKey(KeyCode.Escape);
+		Host.Step();
+		CritterEscape.Player.transform.position = new Vector3(10, 0, 0);
+		Host.Step();
+		Host.Step();
+		Assert.False(Logged("Level81 Completed"));
+		CritterEscape.ReturnToLevelSelect();
+		Host.Run(2.5f);
+		Assert.IsType<LevelSelect>(CritterEscape.CurrentMenu);
+		Assert.Single(Host.Log.FindAll(l => l == "Level81 Started"));
+		
 		Load(8);
 		Assert.False(Logged("Level8 Loaded"));
 		Assert.True(Logged("Level8 Started"));
@@ -56,6 +71,12 @@ public class GameManagerTests : GameTest
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Level86"));
 		Load(99);
 		Assert.True(Logged("Level117 Loaded"));
+		
+		// After the zone's last level the game goes back to the chapter select.
+		Load(216);
+		CritterEscape.CompleteLevel();
+		Host.Step();
+		Assert.IsType<ChapterSelect>(CritterEscape.CurrentMenu);
 	}
 	
 	[Fact]
@@ -73,9 +94,17 @@ public class GameManagerTests : GameTest
 		Assert.True(Logged("Logging Unknown Achievement: NoSuchCounter"));
 		Assert.Equal(1, PlayerPrefs.GetInt("AC6"));
 		
+		// Later level ends post only what changed: here, a finished level replayed.
+		Load(80);
+		CritterEscape.CompleteLevel();
+		Load(80);
+		CritterEscape.CompleteLevel();
+		Assert.Equal(2, Host.Log.FindAll(l => l == "ReportProgress 2836138755 100").Count);
+		Assert.Single(Host.Log.FindAll(l => l.StartsWith("ReportProgress 2839944102 ")));
+		Assert.Equal(1, CritterEscape.LevelsReplayed);
+		
 		// A later session: the saved flag keeps the unlock from posting again.
 		Host.Reset();
-		AchievementsManager.AchievmentUpdateList.Clear();
 		CritterEscape.CurrentMenu = null;
 		StartGame();
 		Assert.Equal(50, CritterEscape.WelkGuardsKOd);

@@ -16,14 +16,12 @@ public class MenuTests : GameTest
 				player.AddComponent<CEPlayer>();
 			}
 		};
-		AboutPage.ResetPositions();
 		AboutPage.TotalPages = 4;
 		StoreMenu.LastHoldTime = 0;
 	}
 	
-	private void OpenAboutPage()
+	private static void OpenAboutPage()
 	{
-		StartGame();
 		Tap(StartMenu.ButtonGear);
 		Host.Run(0.7f);
 		Tap(StartMenu.ButtonInfo);
@@ -58,6 +56,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void AboutPagePagesOpensLinksAndReturns()
 	{
+		StartGame();
 		OpenAboutPage();
 		Assert.IsType<AboutPage>(CritterEscape.CurrentMenu);
 		float dot = AboutPage.ImgActivePage.ScreenPosition.x;
@@ -85,13 +84,18 @@ public class MenuTests : GameTest
 		Host.Run(0.5f);
 		Assert.IsType<StartMenu>(CritterEscape.CurrentMenu);
 		Assert.Contains(Host.Log, l => l.StartsWith("TrackEvent Time Logged In Media Menu "));
-		AboutPage.ResetPositions();
+		
+		// Opened again, it starts on the first page with the first dot lit.
+		OpenAboutPage();
+		Assert.Equal(0f, AboutPage.activePage);
+		Assert.Equal(dot, AboutPage.ImgActivePage.ScreenPosition.x, 1);
 	}
 	
 	[Fact]
 	public void AboutPageLegalPageOnlyUnderAnApiAndDragsAreNotTaps()
 	{
 		CritterEscape.ProductionAPI = CritterEscape.ProductionAPIs.MOBAGE;
+		StartGame();
 		OpenAboutPage();
 		Assert.Equal(5, AboutPage.TotalPages);
 		Tap(AboutPage.EA_EULA);
@@ -119,7 +123,6 @@ public class MenuTests : GameTest
 		Host.Step();
 		Host.Drag(facebook.center.x, facebook.center.y, facebook.center.x + 300, facebook.center.y);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("OpenURL"));
-		AboutPage.ResetPositions();
 		AboutPage.TotalPages = 4;
 	}
 	

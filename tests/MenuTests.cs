@@ -105,10 +105,7 @@ public class MenuTests : GameTest
 		Host.PressKey(KeyCode.Escape);
 		Host.Step();
 		Assert.IsType<StartMenu>(CritterEscape.CurrentMenu);
-		Tap(StartMenu.ButtonGear);
-		Host.Run(0.7f);
-		Tap(StartMenu.ButtonInfo);
-		Host.Step();
+		OpenAboutPage();
 		Tap(AboutPage.EA_EULA);
 		Assert.True(Logged("OpenURL http://tos.publisher.example/legalapp/mobileeula/US/en/OTHER/"));
 		

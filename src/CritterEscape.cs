@@ -275,6 +275,8 @@ public class CritterEscape : MonoBehaviour
 	/// </summary>
 	public static void LoadLevel(int level)
 	{
+		// A failed level's pending reload is dropped when a level loads.
+		Instance.StopAllCoroutines();
 		GameplayActive = false;
 		Time.timeScale = 1;
 		CurrentLevel = level;

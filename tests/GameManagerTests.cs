@@ -41,6 +41,16 @@ public class GameManagerTests : GameTest
 		Host.Run(2.5f);
 		Assert.Equal(2, Host.Log.FindAll(l => l == "Level80 Started").Count);
 		
+		// Restarting from the pause menu before the reload drops that reload.
+		CritterEscape.Player.SetCaught(null);
+		Host.PressKey(KeyCode.Escape);
+		Host.Run(0.5f);
+		Host.Tap(80, 100);
+		Host.Run(0.5f);
+		Assert.Equal(3, Host.Log.FindAll(l => l == "Level80 Started").Count);
+		Host.Run(2.5f);
+		Assert.Equal(3, Host.Log.FindAll(l => l == "Level80 Started").Count);
+		
 		CritterEscape.Player.transform.position = new Vector3(10, 0, 0);
 		Host.Step();
 		Host.Step();

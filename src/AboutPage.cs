@@ -214,7 +214,7 @@ public class AboutPage : MonoBehaviour
         
 		// This depends on TouchX being set beforehand. Calling ResetPositions first starts the
 		// screen on page 0.
-		activePage = Mathf.Round(Mathf.Abs(TouchX)/Screen.width);
+		activePage = Mathf.Round(Mathf.Abs(TouchX)/(Screen.width*dMod));
 		
 		Holding = false;
 		

@@ -36,15 +36,15 @@ public class AchievementsManager : MonoBehaviour
 			string type = A1.Key;
 			int val = A1.Value;
 
-			// Each case follows the same rule: unlock when the counter equals the target exactly,
-			// then post progress while it is at or below the target.
+			// Each case follows the same rule: unlock once the counter reaches the target, then post
+			// progress while it is at or below the target.
 			switch(type)
 			{
-			// An unlock fires only when the batch sees exactly 50 or 500. If the counter skips
-			// past a target between batches, that unlock does not fire here.
+			// An unlock fires when the batch sees 50 or 500 or more, so a counter that skips past a
+			// target between batches still unlocks it.
 			case "WelkGuardsKOd":
 				//Achievement Unlocks
-				if ((val == 50) && (PlayerPrefs.GetInt("AC6") == 0))
+				if ((val >= 50) && (PlayerPrefs.GetInt("AC6") == 0))
 				{
 					// The stored flag stops a second unlock post, even across sessions.
 					PlayerPrefs.SetInt("AC6", 1);
@@ -57,7 +57,7 @@ public class AchievementsManager : MonoBehaviour
 			
 				// The second tier is checked independently, so one value can update both tiers'
 				// progress.
-				if ((val == 500) && (PlayerPrefs.GetInt("AC7") == 0))
+				if ((val >= 500) && (PlayerPrefs.GetInt("AC7") == 0))
 				{
 					PlayerPrefs.SetInt("AC7", 1);
 					PostAchievement("2836229007", true, "Welk Schmelk Completed", true);
@@ -67,7 +67,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			// Two tiers at 50 and 500, each with its own flag and progress.
 			case "KOdByWelkGuard":
-				if ((val == 50) && (PlayerPrefs.GetInt("AC8") == 0))
+				if ((val >= 50) && (PlayerPrefs.GetInt("AC8") == 0))
 				{
 					PlayerPrefs.SetInt("AC8", 1);
 					PostAchievement("2836204127", true, "Maroon Crush Completed", true);
@@ -75,7 +75,7 @@ public class AchievementsManager : MonoBehaviour
 				if (val <= 50)
 					PostAchievementProgress("2836204127", (double)val / 50.0, val + " of 50 times KO'd by Welk Guards");
 
-				if ((val == 500) && (PlayerPrefs.GetInt("AC9") == 0))
+				if ((val >= 500) && (PlayerPrefs.GetInt("AC9") == 0))
 				{
 					PlayerPrefs.SetInt("AC9", 1);
 					PostAchievement("2836203365", true, "Batons of Fun Completed", true);
@@ -87,7 +87,7 @@ public class AchievementsManager : MonoBehaviour
 			// A single tier at 100. The other single-target cases below follow the same pattern
 			// with their own targets.
 			case "ScientistsAlerted":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC10") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC10") == 0))
 				{
 					PlayerPrefs.SetInt("AC10", 1);
 					PostAchievement("2835997645", true, "Freak Out! Completed", true);
@@ -97,7 +97,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "ScientistsKOd":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC11") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC11") == 0))
 				{
 					PlayerPrefs.SetInt("AC11", 1);
 					PostAchievement("2836235012", true, "Slip and Fall Completed", true);
@@ -107,7 +107,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "CagesOpened":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC12") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC12") == 0))
 				{
 					PlayerPrefs.SetInt("AC12", 1);
 					PostAchievement("2836153492", true, "Mucksmith", true);
@@ -117,7 +117,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "CrittersSacrificed":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC13") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC13") == 0))
 				{
 					PlayerPrefs.SetInt("AC13", 1);
 					PostAchievement("2836230153", true, "Muck Martyrs Completed", true);
@@ -127,7 +127,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "CrittersRescued":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC14") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC14") == 0))
 				{
 					PlayerPrefs.SetInt("AC14", 1);
 					PostAchievement("2836132309", true, "Mighty Muck Completed", true);
@@ -137,7 +137,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "KOdByOozePit":
-				if ((val == 50) && (PlayerPrefs.GetInt("AC15") == 0))
+				if ((val >= 50) && (PlayerPrefs.GetInt("AC15") == 0))
 				{
 					PlayerPrefs.SetInt("AC15", 1);
 					PostAchievement("2836218183", true, "Dunk-a-Muck Completed", true);
@@ -148,7 +148,7 @@ public class AchievementsManager : MonoBehaviour
 			
 			// The target is 200, so 150 zaps posts 0.75.
 			case "KOdByTCB":
-				if ((val == 200) && (PlayerPrefs.GetInt("AC16") == 0))
+				if ((val >= 200) && (PlayerPrefs.GetInt("AC16") == 0))
 				{
 					PlayerPrefs.SetInt("AC16", 1);
 					PostAchievement("2836052609", true, "Muck Detected Completed", true);
@@ -158,7 +158,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "KOdByFirePit":
-				if ((val == 50) && (PlayerPrefs.GetInt("AC17") == 0))
+				if ((val >= 50) && (PlayerPrefs.GetInt("AC17") == 0))
 				{
 					PlayerPrefs.SetInt("AC17", 1);
 					PostAchievement("2836236430", true, "Crispy Critter Completed", true);
@@ -170,7 +170,7 @@ public class AchievementsManager : MonoBehaviour
 			
 			// Two tiers at 30 and 300. For example, 15 KOs posts 0.5 and 0.05.
 			case "GuardamatonsKOd":
-				if ((val == 30) && (PlayerPrefs.GetInt("AC18") == 0))
+				if ((val >= 30) && (PlayerPrefs.GetInt("AC18") == 0))
 				{
 					PlayerPrefs.SetInt("AC18", 1);
 					PostAchievement("2836291024", true, "Hunks of Junk Completed", true);
@@ -178,7 +178,7 @@ public class AchievementsManager : MonoBehaviour
 				if (val <= 30)
 					PostAchievementProgress("2836291024", (double)val / 30.0, val + " of 30 Guardamaton KOs");
 
-				if ((val == 300) && (PlayerPrefs.GetInt("AC19") == 0))
+				if ((val >= 300) && (PlayerPrefs.GetInt("AC19") == 0))
 				{
 					PlayerPrefs.SetInt("AC19", 1);
 					PostAchievement("2836224624", true, "Robot Wrecker Completed", true);
@@ -188,7 +188,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "KOdByGuardamaton":
-				if ((val == 30) && (PlayerPrefs.GetInt("AC20") == 0))
+				if ((val >= 30) && (PlayerPrefs.GetInt("AC20") == 0))
 				{
 					PlayerPrefs.SetInt("AC20", 1);
 					PostAchievement("2836057670", true, "Hammer Time Completed", true);
@@ -196,7 +196,7 @@ public class AchievementsManager : MonoBehaviour
 				if (val <= 30)
 					PostAchievementProgress("2836057670", (double)val / 30.0, val + " of 30 KOs by Guardamaton");
 			
-				if ((val == 300) && (PlayerPrefs.GetInt("AC21") == 0))
+				if ((val >= 300) && (PlayerPrefs.GetInt("AC21") == 0))
 				{
 					PlayerPrefs.SetInt("AC21", 1);
 					PostAchievement("2836283209", true, "Smashed Muck Completed", true);
@@ -206,7 +206,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "KOdByLaserGrid":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC22") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC22") == 0))
 				{
 					PlayerPrefs.SetInt("AC22", 1);
 					PostAchievement("2836162472", true, "Laser Tagged Completed", true);
@@ -216,7 +216,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "RampagePickupsCollected":
-				if ((val == 250) && (PlayerPrefs.GetInt("AC23") == 0))
+				if ((val >= 250) && (PlayerPrefs.GetInt("AC23") == 0))
 				{
 					PlayerPrefs.SetInt("AC23", 1);
 					PostAchievement("2836274346", true, "Easy Being Green Completed", true);
@@ -226,7 +226,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "GhostPickupsCollected":
-				if ((val == 200) && (PlayerPrefs.GetInt("AC24") == 0))
+				if ((val >= 200) && (PlayerPrefs.GetInt("AC24") == 0))
 				{
 					PlayerPrefs.SetInt("AC24", 1);
 					PostAchievement("2836266386", true, "Invisible Hand Completed", true);
@@ -238,7 +238,7 @@ public class AchievementsManager : MonoBehaviour
 			// The flag key here is AC27 while neighbouring cases use AC25 and AC26; each case must
 			// keep the key paired with its own achievement.
 			case "WelkHatPickupsCollected":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC27") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC27") == 0))
 				{
 					PlayerPrefs.SetInt("AC27", 1);
 					PostAchievement("2836276879", true, "Sharp Dressed Completed", true);
@@ -248,7 +248,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "FlashPickupsCollected":
-				if ((val == 150) && (PlayerPrefs.GetInt("AC25") == 0))
+				if ((val >= 150) && (PlayerPrefs.GetInt("AC25") == 0))
 				{
 					PlayerPrefs.SetInt("AC25", 1);
 					PostAchievement("2836211751", true, "Super-Charged Completed", true);
@@ -258,7 +258,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "GaseousPickupsCollected":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC26") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC26") == 0))
 				{
 					PlayerPrefs.SetInt("AC26", 1);
 					PostAchievement("2836221705", true, "Too Many Tacos Completed", true);
@@ -269,7 +269,7 @@ public class AchievementsManager : MonoBehaviour
 			
 			// The target is 1500, so 300 pickups posts 0.2.
 			case "TotalPickupsCollected":
-				if ((val == 1500) && (PlayerPrefs.GetInt("AC28") == 0))
+				if ((val >= 1500) && (PlayerPrefs.GetInt("AC28") == 0))
 				{
 					PlayerPrefs.SetInt("AC28", 1);
 					PostAchievement("2836354023", true, "Deep Pockets Completed", true);
@@ -279,7 +279,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "AlarmsCanceledByPickups":
-				if ((val == 25) && (PlayerPrefs.GetInt("AC29") == 0))
+				if ((val >= 25) && (PlayerPrefs.GetInt("AC29") == 0))
 				{
 					PlayerPrefs.SetInt("AC29", 1);
 					PostAchievement("2836255917", true, "Sound Off Completed", true);
@@ -289,7 +289,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "EscapeAlertedGuardByPickup":
-				if ((val == 10) && (PlayerPrefs.GetInt("AC30") == 0))
+				if ((val >= 10) && (PlayerPrefs.GetInt("AC30") == 0))
 				{
 					PlayerPrefs.SetInt("AC30", 1);
 					PostAchievement("2836290880", true, "Close Call Completed", true);
@@ -299,7 +299,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "SwitchesHit":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC31") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC31") == 0))
 				{
 					PlayerPrefs.SetInt("AC31", 1);
 					PostAchievement("2836305402", true, "Button Masher Completed", true);
@@ -309,7 +309,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "KOdEnemiesWithTraps":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC32") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC32") == 0))
 				{
 					PlayerPrefs.SetInt("AC32", 1);
 					PostAchievement("2836356157", true, "Twinkle Toes Completed", true);
@@ -319,7 +319,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "KOdByTraps":
-				if ((val == 250) && (PlayerPrefs.GetInt("AC33") == 0))
+				if ((val >= 250) && (PlayerPrefs.GetInt("AC33") == 0))
 				{
 					PlayerPrefs.SetInt("AC33", 1);
 					PostAchievement("2836170519", true, "Reckless Completed", true);
@@ -329,7 +329,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "TotalButterfliesCollected":
-				if ((val == 100) && (PlayerPrefs.GetInt("AC35") == 0))
+				if ((val >= 100) && (PlayerPrefs.GetInt("AC35") == 0))
 				{
 					PlayerPrefs.SetInt("AC35", 1);
 					PostAchievement("2836287564", true, "Flutter By Completed", true);
@@ -339,7 +339,7 @@ public class AchievementsManager : MonoBehaviour
 			break;
 			
 			case "LevelsReplayed":
-				if ((val == 50) && (PlayerPrefs.GetInt("AC34") == 0))
+				if ((val >= 50) && (PlayerPrefs.GetInt("AC34") == 0))
 				{
 					PlayerPrefs.SetInt("AC34", 1);
 					PostAchievement("2839944102", true, "Deja Vu Completed", true);
@@ -368,8 +368,7 @@ public class AchievementsManager : MonoBehaviour
 		{
 			//Check every requirement of the final achievement
 			bool CollectedAllButterflies = (CritterEscape.TotalButterfliesCollected >= 100);
-			// These thresholds use >= rather than ==, so unlike the per-counter unlocks,
-			// overshooting still counts.
+			// As with the per-counter unlocks, overshooting a threshold still counts.
 			bool CollectedAllPickups = (CritterEscape.TotalPickupsCollected >= 1500);
 			bool KOdAllWelkGuardsEnough = (CritterEscape.WelkGuardsKOd >= 500);
 			bool KOdByWelkGuardEnough = (CritterEscape.KOdByWelkGuard >= 500);

@@ -6,21 +6,21 @@ public class Level87 : MonoBehaviour
 	/// </summary>
 	public void OnLevelLoad()
 	{
-		print("Level118 Loaded");
+		print("Level87 Loaded");
 	}
 	
 	public void OnLevelStart()
 	{
-		print("Level118 Started");
+		print("Level87 Started");
 	}
 	
 	public void OnLevelFailed()
 	{
-		print("Level118 Failed");
+		print("Level87 Failed");
 	}
 	
 	public void OnLevelComplete()
 	{
-		print("Level118 Completed");
+		print("Level87 Completed");
 	}
 }

@@ -6,21 +6,21 @@ public class Level99 : MonoBehaviour
 	/// </summary>
 	public void OnLevelLoad()
 	{
-		print("Level117 Loaded");
+		print("Level99 Loaded");
 	}
 	
 	public void OnLevelStart()
 	{
-		print("Level117 Started");
+		print("Level99 Started");
 	}
 	
 	public void OnLevelFailed()
 	{
-		print("Level117 Failed");
+		print("Level99 Failed");
 	}
 	
 	public void OnLevelComplete()
 	{
-		print("Level117 Completed");
+		print("Level99 Completed");
 	}
 }

@@ -81,7 +81,7 @@ public class NPC_EscapingCritter : CECharacter {
             }
         }
 
-        if (!Encumbered() && CritterEscape.GameplayActive)
+        if (!Encumbered() && CritterEscape.GameplayActive && !HasDied)
         {
             if (!AtDestination)
             {

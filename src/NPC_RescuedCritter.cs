@@ -86,7 +86,7 @@ public class NPC_RescuedCritter : CECharacter {
        
         // Matches the player's speed plus bonus so the critter keeps pace.
         RunSpeed = CritterEscape.Player.Speed + CritterEscape.Player.BonusSpeed;
-        if (!Encumbered() && CritterEscape.GameplayActive)
+        if (!Encumbered() && CritterEscape.GameplayActive && !HasDied)
         {
             // Destination is refreshed every tick to follow the moving player.
             SetDestination(CritterEscape.Player.CachedTransform.position);

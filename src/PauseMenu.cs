@@ -441,7 +441,7 @@ public class PauseMenu : MonoBehaviour
         PauseMenuInstance = this;
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         Debug.Log("PauseMenu instance was destroyed");
     }

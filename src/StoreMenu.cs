@@ -250,7 +250,7 @@ public class StoreMenu : MonoBehaviour
     {
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         Debug.Log("StoreMenu Instance was destroyed");
     }

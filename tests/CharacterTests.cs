@@ -294,6 +294,8 @@ public class CharacterTests : GameTest
 		Assert.Equal(1, Count("PlayClipAtPoint critter_burned"));
 		Assert.False(Logged("PlayClipAtPoint critter_sliced") || Logged("PlayClipAtPoint critter_death"));
 		Assert.True(critter.CachedCritterRenderer.enabled);
+		Host.Run(0.5f);
+		Assert.True(critter.CachedModel.animation.IsPlaying("burned"));
 	}
 	
 	[Fact]
@@ -316,6 +318,12 @@ public class CharacterTests : GameTest
 		critter.Die();
 		Assert.Equal(1, CritterEscape.LostCritters);
 		Assert.True(critter.HasDied);
+		
+		// Dead, it stays put in its death animation until it is removed.
+		CritterEscape.Player.CachedTransform.position = new Vector3(30, 0, 0);
+		Host.Run(0.5f);
+		Assert.Equal(0f, critter.Speed);
+		Assert.True(critter.CachedModel.animation.IsPlaying("sink"));
 	}
 	
 	[Fact]

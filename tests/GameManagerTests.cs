@@ -80,7 +80,7 @@ public class GameManagerTests : GameTest
 		Load(86);
 		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Level86"));
 		Load(99);
-		Assert.True(Logged("Level117 Loaded"));
+		Assert.True(Logged("Level99 Loaded"));
 		
 		// After the zone's last level the game goes back to the chapter select.
 		Load(216);
@@ -124,16 +124,18 @@ public class GameManagerTests : GameTest
 	}
 	
 	[Fact]
-	public void ACounterThatSkipsItsTargetDoesNotUnlock()
+	public void ACounterThatSkipsItsTargetUnlocksOnce()
 	{
 		StartGame();
 		AchievementsManager.CheckForAchievement("WelkGuardsKOd", 49);
 		AchievementsManager.BatchUpdateAchievements();
 		AchievementsManager.CheckForAchievement("WelkGuardsKOd", 51);
 		AchievementsManager.BatchUpdateAchievements();
+		AchievementsManager.CheckForAchievement("WelkGuardsKOd", 52);
+		AchievementsManager.BatchUpdateAchievements();
 		Assert.True(Logged("ReportProgress 2836138755 98"));
-		Assert.Equal(0, PlayerPrefs.GetInt("AC6"));
-		Assert.DoesNotContain(Host.Log, l => l.StartsWith("ReportProgress 2836138755 10"));
+		Assert.Equal(1, PlayerPrefs.GetInt("AC6"));
+		Assert.Single(Host.Log.FindAll(l => l == "ReportProgress 2836138755 100"));
 	}
 	
 	[Fact]

@@ -107,7 +107,7 @@ public static class Program
 		foreach(FieldInfo field in typeof(GUIAtlas).GetFields(BindingFlags.Public | BindingFlags.Static))
 		{
 			object value = field.GetValue(null);
-			if(value is Rect && (Rect)value == sprite.TexturePosition && (found == null || field.Name.StartsWith(atlas)))
+			if(value is Rect rect && rect == sprite.TexturePosition && (found == null || field.Name.StartsWith(atlas)))
 			{
 				found = field.Name;
 			}

@@ -275,7 +275,7 @@ public class AboutPage : MonoBehaviour
 	        // pages, index 0 gives a factor of -1.5, placing it 60 units right of centre before
 	        // the 12-unit shift.
 	        InactivePages[ii].ScreenPosition = new Rect(
-			    fHalfWidth - (((float)ii + 1.0f - ((float)TotalPages*0.5f) - 0.5f)*40.0f)*fXMod
+			    fHalfWidth - ((ii + 1.0f - (TotalPages*0.5f) - 0.5f)*40.0f)*fXMod
 				- (12.0f*fXMod), fHeight - (25.0f*GUIAtlas.AspectY), 
 			    18.0f*fXMod, 18.0f*fYMod);			
 		}
@@ -539,7 +539,7 @@ public class AboutPage : MonoBehaviour
         // The lit dot is centred on the screen with 40-unit spacing, and the 12-unit shift centres
         // the 18-unit dot.
         ImgActivePage.ScreenPosition = new Rect(
-		    fHW - (((float)TotalPages*0.5f - activePage - 0.5f)*40.0f)*fXM
+		    fHW - ((TotalPages*0.5f - activePage - 0.5f)*40.0f)*fXM
 				 - (12.0f*fXM), fScreenHeight - (25.0f*GUIAtlas.AspectY), 
                     18.0f*fXM, 18.0f*fYM);
 	
@@ -627,7 +627,7 @@ public class AboutPage : MonoBehaviour
 		// gives a spacing of 800, and TouchX -200 gives 200.
 		if( (fActualDistance > (fScreenWidth2*0.2f))
 			&& (TouchXAccel > 0.0f)
-			&& (TouchX > ((float)(TotalPages - 1)*-fScreenWidth2)) )
+			&& (TouchX > ((TotalPages - 1)*-fScreenWidth2)) )
 		{
 			// Once the strip is more than 20% into the next page while moving forward, and it is
 			// not already past the last page, the target flips to that next page. Example: 200 >

@@ -53,7 +53,7 @@ public class AchievementsManager : MonoBehaviour
 				// Progress is a fraction of the target. For example, 25 guards gives 25 / 50.0 =
 				// 0.5. Above 50 this post stops, so it never exceeds 1.0.
 				if (val <= 50)
-					PostAchievementProgress("2836138755", (double)val / 50.0, val + " of 50 Welk Guards KO'd");
+					PostAchievementProgress("2836138755", val / 50.0, val + " of 50 Welk Guards KO'd");
 			
 				// The second tier is checked independently, so one value can update both tiers'
 				// progress.
@@ -63,7 +63,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836229007", true, "Welk Schmelk Completed", true);
 				}
 				if (val <= 500)
-					PostAchievementProgress("2836229007", (double)val / 500.0, val + " of 500 Welk Guards KO'd");
+					PostAchievementProgress("2836229007", val / 500.0, val + " of 500 Welk Guards KO'd");
 			break;
 			// Two tiers at 50 and 500, each with its own flag and progress.
 			case "KOdByWelkGuard":
@@ -73,7 +73,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836204127", true, "Maroon Crush Completed", true);
 				}
 				if (val <= 50)
-					PostAchievementProgress("2836204127", (double)val / 50.0, val + " of 50 times KO'd by Welk Guards");
+					PostAchievementProgress("2836204127", val / 50.0, val + " of 50 times KO'd by Welk Guards");
 
 				if ((val >= 500) && (PlayerPrefs.GetInt("AC9") == 0))
 				{
@@ -81,7 +81,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836203365", true, "Batons of Fun Completed", true);
 				}
 				if (val <= 500)
-					PostAchievementProgress("2836203365", (double)val / 500.0, val + " of 500 times KO'd by Welk Guards");
+					PostAchievementProgress("2836203365", val / 500.0, val + " of 500 times KO'd by Welk Guards");
 			break;
 			
 			// A single tier at 100. The other single-target cases below follow the same pattern
@@ -93,7 +93,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2835997645", true, "Freak Out! Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2835997645", (double)val / 100.0, val + " of 100 Scientists Alerted");
+					PostAchievementProgress("2835997645", val / 100.0, val + " of 100 Scientists Alerted");
 			break;
 			
 			case "ScientistsKOd":
@@ -103,7 +103,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836235012", true, "Slip and Fall Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836235012", (double)val / 100.0, val + " of 100 Scientists KO'd");
+					PostAchievementProgress("2836235012", val / 100.0, val + " of 100 Scientists KO'd");
 			break;
 			
 			case "CagesOpened":
@@ -113,7 +113,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836153492", true, "Mucksmith", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836153492", (double)val / 100.0, val + " of 100 cages opened");
+					PostAchievementProgress("2836153492", val / 100.0, val + " of 100 cages opened");
 			break;
 			
 			case "CrittersSacrificed":
@@ -123,7 +123,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836230153", true, "Muck Martyrs Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836230153", (double)val / 100.0, val + " of 100 rescue critters sacrificed");
+					PostAchievementProgress("2836230153", val / 100.0, val + " of 100 rescue critters sacrificed");
 			break;
 			
 			case "CrittersRescued":
@@ -133,7 +133,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836132309", true, "Mighty Muck Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836132309", (double)val / 100.0, val + " of 100 critters rescued");
+					PostAchievementProgress("2836132309", val / 100.0, val + " of 100 critters rescued");
 			break;
 			
 			case "KOdByOozePit":
@@ -143,7 +143,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836218183", true, "Dunk-a-Muck Completed", true);
 				}
 				if (val <= 50)
-					PostAchievementProgress("2836218183", (double)val / 50.0, val + " of 50 descents into Ooze Pits");
+					PostAchievementProgress("2836218183", val / 50.0, val + " of 50 descents into Ooze Pits");
 			break;
 			
 			// The target is 200, so 150 zaps posts 0.75.
@@ -154,7 +154,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836052609", true, "Muck Detected Completed", true);
 				}
 				if (val <= 200)
-					PostAchievementProgress("2836052609", (double)val / 200.0, val + " of 200 zaps by TCB");
+					PostAchievementProgress("2836052609", val / 200.0, val + " of 200 zaps by TCB");
 			break;
 			
 			case "KOdByFirePit":
@@ -164,7 +164,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836236430", true, "Crispy Critter Completed", true);
 				}
 				if (val <= 50)
-					PostAchievementProgress("2836236430", (double)val / 50.0, val + " of 50 burns by Fire Pit");
+					PostAchievementProgress("2836236430", val / 50.0, val + " of 50 burns by Fire Pit");
 			break;
 			
 			
@@ -176,7 +176,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836291024", true, "Hunks of Junk Completed", true);
 				}
 				if (val <= 30)
-					PostAchievementProgress("2836291024", (double)val / 30.0, val + " of 30 Guardamaton KOs");
+					PostAchievementProgress("2836291024", val / 30.0, val + " of 30 Guardamaton KOs");
 
 				if ((val >= 300) && (PlayerPrefs.GetInt("AC19") == 0))
 				{
@@ -184,7 +184,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836224624", true, "Robot Wrecker Completed", true);
 				}
 				if (val <= 300)
-					PostAchievementProgress("2836224624", (double)val / 300.0, val + " of 300 Guardamaton KOs");
+					PostAchievementProgress("2836224624", val / 300.0, val + " of 300 Guardamaton KOs");
 			break;
 			
 			case "KOdByGuardamaton":
@@ -194,7 +194,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836057670", true, "Hammer Time Completed", true);
 				}
 				if (val <= 30)
-					PostAchievementProgress("2836057670", (double)val / 30.0, val + " of 30 KOs by Guardamaton");
+					PostAchievementProgress("2836057670", val / 30.0, val + " of 30 KOs by Guardamaton");
 			
 				if ((val >= 300) && (PlayerPrefs.GetInt("AC21") == 0))
 				{
@@ -202,7 +202,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836283209", true, "Smashed Muck Completed", true);
 				}
 				if (val <= 300)
-					PostAchievementProgress("2836283209", (double)val / 300.0, val + " of 300 KOs by Guardamaton");
+					PostAchievementProgress("2836283209", val / 300.0, val + " of 300 KOs by Guardamaton");
 			break;
 			
 			case "KOdByLaserGrid":
@@ -212,7 +212,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836162472", true, "Laser Tagged Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836162472", (double)val / 100.0, val + " of 100 shocks by Laser Grid");
+					PostAchievementProgress("2836162472", val / 100.0, val + " of 100 shocks by Laser Grid");
 			break;
 			
 			case "RampagePickupsCollected":
@@ -222,7 +222,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836274346", true, "Easy Being Green Completed", true);
 				}
 				if (val <= 250)
-					PostAchievementProgress("2836274346", (double)val / 250.0, val + " of 250 Rampage pickups collected");
+					PostAchievementProgress("2836274346", val / 250.0, val + " of 250 Rampage pickups collected");
 			break;
 			
 			case "GhostPickupsCollected":
@@ -232,7 +232,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836266386", true, "Invisible Hand Completed", true);
 				}
 				if (val <= 200)
-					PostAchievementProgress("2836266386", (double)val / 200.0, val + " of 200 Ghost pickups collected");
+					PostAchievementProgress("2836266386", val / 200.0, val + " of 200 Ghost pickups collected");
 			break;
 			
 			// The flag key here is AC27 while neighbouring cases use AC25 and AC26; each case must
@@ -244,7 +244,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836276879", true, "Sharp Dressed Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836276879", (double)val / 100.0, val + " of 100 Welk Uniforms collected");
+					PostAchievementProgress("2836276879", val / 100.0, val + " of 100 Welk Uniforms collected");
 			break;
 			
 			case "FlashPickupsCollected":
@@ -254,7 +254,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836211751", true, "Super-Charged Completed", true);
 				}
 				if (val <= 150)
-					PostAchievementProgress("2836211751", (double)val / 150.0, val + " of 150 Flash pickups collected");
+					PostAchievementProgress("2836211751", val / 150.0, val + " of 150 Flash pickups collected");
 			break;
 			
 			case "GaseousPickupsCollected":
@@ -264,7 +264,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836221705", true, "Too Many Tacos Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836221705", (double)val / 100.0, val + " of 100 Gaseous pickups collected");
+					PostAchievementProgress("2836221705", val / 100.0, val + " of 100 Gaseous pickups collected");
 			break;
 			
 			// The target is 1500, so 300 pickups posts 0.2.
@@ -275,7 +275,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836354023", true, "Deep Pockets Completed", true);
 				}
 				if (val <= 1500)
-					PostAchievementProgress("2836354023", (double)val / 1500.0, val + " of 1500 total pickups collected");
+					PostAchievementProgress("2836354023", val / 1500.0, val + " of 1500 total pickups collected");
 			break;
 			
 			case "AlarmsCanceledByPickups":
@@ -285,7 +285,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836255917", true, "Sound Off Completed", true);
 				}
 				if (val <= 25)
-					PostAchievementProgress("2836255917", (double)val / 25.0, val + " of 25 alarms silenced by pickup");
+					PostAchievementProgress("2836255917", val / 25.0, val + " of 25 alarms silenced by pickup");
 			break;
 			
 			case "EscapeAlertedGuardByPickup":
@@ -295,7 +295,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836290880", true, "Close Call Completed", true);
 				}
 				if (val <= 10)
-					PostAchievementProgress("2836290880", (double)val / 10.0, val + " of 10 escapes using pickup");
+					PostAchievementProgress("2836290880", val / 10.0, val + " of 10 escapes using pickup");
 			break;
 			
 			case "SwitchesHit":
@@ -305,7 +305,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836305402", true, "Button Masher Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836305402", (double)val / 100.0, val + " of 100 switches hit");
+					PostAchievementProgress("2836305402", val / 100.0, val + " of 100 switches hit");
 			break;
 			
 			case "KOdEnemiesWithTraps":
@@ -315,7 +315,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836356157", true, "Twinkle Toes Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836356157", (double)val / 100.0, val + " of 100 enemy KOs by trap");
+					PostAchievementProgress("2836356157", val / 100.0, val + " of 100 enemy KOs by trap");
 			break;
 			
 			case "KOdByTraps":
@@ -325,7 +325,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836170519", true, "Reckless Completed", true);
 				}
 				if (val <= 250)
-					PostAchievementProgress("2836170519", (double)val / 250.0, val + " of 250 critter KOs by trap");
+					PostAchievementProgress("2836170519", val / 250.0, val + " of 250 critter KOs by trap");
 			break;
 			
 			case "TotalButterfliesCollected":
@@ -335,7 +335,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2836287564", true, "Flutter By Completed", true);
 				}
 				if (val <= 100)
-					PostAchievementProgress("2836287564", (double)val / 100.0, val + " of 100 butterflies caught");
+					PostAchievementProgress("2836287564", val / 100.0, val + " of 100 butterflies caught");
 			break;
 			
 			case "LevelsReplayed":
@@ -345,7 +345,7 @@ public class AchievementsManager : MonoBehaviour
 					PostAchievement("2839944102", true, "Deja Vu Completed", true);
 				}
 				if (val <= 50)
-					PostAchievementProgress("2839944102", (double)val / 50.0, val + " of 50 levels finished and replayed");
+					PostAchievementProgress("2839944102", val / 50.0, val + " of 50 levels finished and replayed");
 			break;
 			
 			// Unknown keys are only logged; they change no flags and post nothing.

@@ -31,10 +31,10 @@ public class AchievementsManager : MonoBehaviour
 	{
 		// Nothing here may call CheckForAchievement, because changing the dictionary during
 		// foreach throws InvalidOperationException.
-		foreach(KeyValuePair<string, int> A1 in AchievmentUpdateList)
+		foreach(KeyValuePair<string, int> entry in AchievmentUpdateList)
 		{
-			string type = A1.Key;
-			int val = A1.Value;
+			string type = entry.Key;
+			int val = entry.Value;
 
 			// Each case follows the same rule: unlock once the counter reaches the target, then post
 			// progress while it is at or below the target.

@@ -203,12 +203,12 @@ public class NPC_EscapingCritter : CECharacter {
             goSlicedCritter.transform.position = CachedTransform.position;
             goSlicedCritter.transform.localScale = CachedTransform.localScale;
             goSlicedCritter.transform.parent = CachedTransform;
-            Transform[] meltyCritBones = goSlicedCritter.GetComponentsInChildren<Transform>();
-            foreach (Transform meltyCritBone in meltyCritBones)
+            Transform[] slicedCritBones = goSlicedCritter.GetComponentsInChildren<Transform>();
+            foreach (Transform slicedCritBone in slicedCritBones)
             {
-                if (meltyCritBone.name == "helmet")
+                if (slicedCritBone.name == "helmet")
                 {
-                    meltyCritBone.renderer.enabled = false;
+                    slicedCritBone.renderer.enabled = false;
                 }
             }
 

@@ -168,18 +168,18 @@ public class NPC_Guardamaton : CEEnemy {
                 ResetTargetTimer = 0;
                 
                 // Explicitly set target if player is in line of sight
-                float seePlayer = ViewDistance;
+                float viewdist = ViewDistance;
                 if (CritterEscape.Alarmed)
                 {
                     // Alarm widens search by 1000 units; stealth still overrides this to 0 just
                     // below.
-                    seePlayer += 1000;
+                    viewdist += 1000;
                 }
                 if (CritterEscape.Player.StealthMode)
                 {
-                    seePlayer = 0;
+                    viewdist = 0;
                 }
-                REUnit player = GetNearestUnit("Team1", seePlayer);
+                REUnit player = GetNearestUnit("Team1", viewdist);
                 CECharacter playerChar = null;
                 if (player != null)
                 {
@@ -201,7 +201,7 @@ public class NPC_Guardamaton : CEEnemy {
                             distanceToPlayer = (CachedTransform.position - playerChar.CachedTransform.position).sqrMagnitude;
                             // Sensing from outside the field of view uses the plain view distance,
                             // without the 1.4 factor.
-                            if (distanceToPlayer < ViewDistance * 1 * ViewDistance * 1)
+                            if (distanceToPlayer < ViewDistance * ViewDistance)
                             {
                                 sensed = true;
                             }

@@ -123,8 +123,7 @@ public class NPC_TCB3 : CEEnemy {
 			// The laser spawns 3.8 units above the robot's origin.
 			laserBlast.transform.position = CachedTransform.position + new Vector3 (0, 3.8f, 0);
 			
-			LaserBlast mtt = laserBlast.GetComponent<LaserBlast>();
-			mtt.Target = target.CachedTransform;
+			laserBlast.GetComponent<LaserBlast>().Target = target.CachedTransform;
 			// The scanner cone is hidden for the 2 second wait below, then shown again.
 			ScannerRenderer.enabled = false;
 			if(target.gameObject == CritterEscape.Player.gameObject){

@@ -1029,14 +1029,14 @@ public class PauseMenu : MonoBehaviour
             {
                 // Hit areas are stored in base-resolution pixels and scaled by the ratio of the
                 // screen to the base resolution. If the base width were 960 on a 1920-wide screen,
-                // cmdX is 2 and the reload area 0..159 becomes 0..318.
-                float cmdX = Screen.width / CritterEscape.BaseResolution.x;
-                float cmdY = Screen.height / CritterEscape.BaseResolution.y;
+                // scaleX is 2 and the reload area 0..159 becomes 0..318.
+                float scaleX = Screen.width / CritterEscape.BaseResolution.x;
+                float scaleY = Screen.height / CritterEscape.BaseResolution.y;
 
-                Rect rl = new Rect(ReloadLevelHitArea.x * cmdX, ReloadLevelHitArea.y * cmdY, ReloadLevelHitArea.width * cmdX, ReloadLevelHitArea.height * cmdY);
-                Rect mm = new Rect(MainMenuHitArea.x * cmdX, MainMenuHitArea.y * cmdY, MainMenuHitArea.width * cmdX, MainMenuHitArea.height * cmdY);
-                Rect inf = new Rect(InfoHitArea.x * cmdX, InfoHitArea.y * cmdY, InfoHitArea.width * cmdX, InfoHitArea.height * cmdY);
-                Rect m = new Rect(MuteHitArea.x * cmdX, MuteHitArea.y * cmdY, MuteHitArea.width * cmdX, MuteHitArea.height * cmdY);
+                Rect rl = new Rect(ReloadLevelHitArea.x * scaleX, ReloadLevelHitArea.y * scaleY, ReloadLevelHitArea.width * scaleX, ReloadLevelHitArea.height * scaleY);
+                Rect mm = new Rect(MainMenuHitArea.x * scaleX, MainMenuHitArea.y * scaleY, MainMenuHitArea.width * scaleX, MainMenuHitArea.height * scaleY);
+                Rect inf = new Rect(InfoHitArea.x * scaleX, InfoHitArea.y * scaleY, InfoHitArea.width * scaleX, InfoHitArea.height * scaleY);
+                Rect m = new Rect(MuteHitArea.x * scaleX, MuteHitArea.y * scaleY, MuteHitArea.width * scaleX, MuteHitArea.height * scaleY);
 
                 // While the out-of-crystals dialogue is open, any release closes it. The store
                 // only opens when both press and release land on the buy button, and

@@ -550,13 +550,13 @@ public class StoreMenu : MonoBehaviour
                     }
                     else
                     {
-                        int th = (int)Mathf.Round(activePage);
-                        if (Containers[th].ScreenPosition.Contains(mouseDown))
+                        int page = (int)Mathf.Round(activePage);
+                        if (Containers[page].ScreenPosition.Contains(mouseDown))
                         {
-                            if (Containers[th].ScreenPosition.Contains(mouseUp) && !windowWasOpen)
+                            if (Containers[page].ScreenPosition.Contains(mouseUp) && !windowWasOpen)
                             {
                                 ShowingErrorPanel = true;
-                                StartCoroutine(PurchaseItem(th + 1));
+                                StartCoroutine(PurchaseItem(page + 1));
                             }
                         }
                     }

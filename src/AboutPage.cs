@@ -303,7 +303,6 @@ public class AboutPage : MonoBehaviour
 		int ii = 0;
 		float offset = 0;
 		
-		ii = 0;
 		// The legal page exists only under CRYSTAL or MOBAGE, as page 0. The credits then go to
 		// index 4. Otherwise ii stays 0 and the credits take page 0.
 		if( CritterEscape.ProductionAPI == CritterEscape.ProductionAPIs.CRYSTAL )

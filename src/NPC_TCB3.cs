@@ -88,7 +88,7 @@ public class NPC_TCB3 : CEEnemy {
 							// fires.
 							if(!HasSeenPlayer){HasSeenPlayer = true;CritterEscape.TimesSeenByEnemies++;}
 							PerformAttack(NewCharacter);
-						};
+						}
 					}
 				}
 			}else{

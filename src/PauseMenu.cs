@@ -572,7 +572,7 @@ public class PauseMenu : MonoBehaviour
                                                 sh - ((94f + 3f) + Ghost_Image.TexturePosition.height * 0.5f) * fHelpScaleY,
                                                 Ghost_Image.TexturePosition.width * fHelpScaleX,
                                                 Ghost_Image.TexturePosition.height * fHelpScaleY);
-        WelkHat_Image.ScreenPosition = new Rect(sw - ((110f - 8f)) * fHelpScaleX - WelkHat_Image.TexturePosition.width * 0.5f * fHelpScaleX,
+        WelkHat_Image.ScreenPosition = new Rect(sw - (110f - 8f) * fHelpScaleX - WelkHat_Image.TexturePosition.width * 0.5f * fHelpScaleX,
                                                 sh - ((94f + 11f) + WelkHat_Image.TexturePosition.height * 0.5f) * fHelpScaleY,
                                                 WelkHat_Image.TexturePosition.width * fHelpScaleX,
                                                 WelkHat_Image.TexturePosition.height * fHelpScaleY);

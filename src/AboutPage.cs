@@ -641,8 +641,7 @@ public class AboutPage : MonoBehaviour
 			fActualDistance = (fScreenWidth2-fActualDistance)*-1;
 		}
 		
-		// This divides by the 0.8-scaled page spacing, while Setup divides by the full screen
-		// width. The two agree only when TouchX is 0.
+		// As in Setup, the page is the strip offset over the page spacing.
 		activePage = Mathf.Round(Mathf.Abs(TouchX)/fScreenWidth2);
 		
 		if( !Holding )

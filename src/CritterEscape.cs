@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The game manager. The host starts the game by adding this component to a new GameObject: it
 /// survives every level load, keeps the saved progress, shows one screen at a time (a component
-/// on its own GameObject) and runs the level flow. Everything the other scripts use is static.
+/// on the manager's GameObject) and runs the level flow. Everything the other scripts use is static.
 /// </summary>
 public class CritterEscape : MonoBehaviour
 {
@@ -51,7 +51,7 @@ public class CritterEscape : MonoBehaviour
 	public const string MenuScene = "Menus";
 	
 	/// <summary>
-	/// Saved under their own names; the achievement counters and the crystal balance.
+	/// Saved under their own names: the achievement counters and the prologue level reached.
 	/// </summary>
 	private static readonly string[] SavedCounters = { "GuardamatonsKOd", "WelkGuardsKOd", "KOdByWelkGuard", "KOdByGuardamaton", "KOdByTCB", "CrittersSacrificed",
 		"EscapeAlertedGuardByPickup", "TotalButterfliesCollected", "TotalPickupsCollected", "RampagePickupsCollected", "GhostPickupsCollected",

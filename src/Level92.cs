@@ -2,7 +2,7 @@ using UnityEngine;
 public class Level92 : MonoBehaviour 
 {
 	/// <summary>
-	/// Each hook writes one console line with the level name given in its string.
+	/// Each hook writes one console line naming this level and the event.
 	/// </summary>
 	public void OnLevelLoad()
 	{

@@ -164,7 +164,7 @@ public class NPC_Guardamaton : CEEnemy {
                 }
             } else {
 
-                // No target, let's In Hot Pursuit only if we don't have a current target
+                // No target, or the pursuit ran its 5 ticks: reset the timer and look for one
                 ResetTargetTimer = 0;
                 
                 // Explicitly set target if player is in line of sight

@@ -1564,8 +1564,8 @@ public class PauseMenu : MonoBehaviour
             yield return null;
         }
 
-        // Restores the image to full scale and alpha after the pop-out animation shrank it to
-        // zero.
+        // Grows the image back from zero and fades it in after the pop-out animation enlarged it
+        // and faded it out.
         SelrolinGUIInterpolation.InterpolateGUI(Beaker_Image, SelrolinGUIInterpolation.ModTypes.SCALE, SelrolinGUIInterpolation.InterpolationTypes.EASEOUT, new Vector3(0f, 0f, 0f), new Vector3(1, 0f, 0f), 0.3f);
         SelrolinGUIInterpolation.InterpolateGUI(Beaker_Image, SelrolinGUIInterpolation.ModTypes.ALPHA, SelrolinGUIInterpolation.InterpolationTypes.EASEOUT, new Vector3(0f, 0f, 0f), new Vector3(1, 0f, 0f), 0.3f);
 

@@ -231,8 +231,7 @@ public class StartMenu : MonoBehaviour
 	
 	void Start()
 	{
-		// Started by name, which lets it be stopped by name. It runs while the title is up, so an
-		// exclamation the ad network shows at any time pulses.
+		// It runs while the title is up, so an exclamation the ad network shows at any time pulses.
 		StartCoroutine("AdExclamationLoop");
 	}
 	

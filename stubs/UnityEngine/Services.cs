@@ -223,11 +223,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>
-    /// Loads from Host.ResourcesPath: path.wav gives an AudioClip, path.mat a Material, path.prefab
-    /// a GameObject asset (one component type name per line), path.txt a TextAsset. Missing gives
-    /// null. Cached per path.
-    /// </summary>
     /// <summary>A text file loaded by Resources.Load.</summary>
     public class TextAsset : Object
     {
@@ -241,6 +236,11 @@ namespace UnityEngine
         public string text => content;
     }
 
+    /// <summary>
+    /// Loads from Host.ResourcesPath: path.wav gives an AudioClip, path.mat a Material, path.prefab
+    /// a GameObject asset (one component type name per line), path.txt a TextAsset. Missing gives
+    /// null. Cached per path.
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
